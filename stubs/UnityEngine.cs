@@ -92,7 +92,7 @@ namespace UnityEngine
 
     public enum TextureFormat { RGBA32 }
     public sealed class Texture2D : Object { public Texture2D(int width, int height, TextureFormat format, bool mipChain) { this.width = width; this.height = height; } public int width { get; internal set; } public int height { get; internal set; } }
-    public sealed class Sprite : Object { public Texture2D texture { get; private set; } public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new() { texture = texture }; }
+    public sealed class Sprite : Object { public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new(); }
     public sealed class Material : Object { }
 
     public static class ImageConversion

@@ -112,6 +112,14 @@ public class BookTests
     }
 
     [Fact]
+    public void BookAndPinsGoWithTheirInventoryScreen()
+    {
+        scene.Run("select Hammer"); scene.Run("click Pin recipe");
+        Object.Destroy(scene.Gui.gameObject); scene.Frame();
+        Assert.Empty(scene.Labels());
+    }
+
+    [Fact]
     public void PlayerWithNoLearnedRecipeIsToldSo()
     {
         scene.Player.m_knownRecipes.Clear(); scene.Run("click CraftingBook");
