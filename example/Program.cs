@@ -69,12 +69,12 @@ public sealed class Scene
     // Runs one command and a frame after it; false when the command found nothing to act on.
     public bool Run(string line)
     {
-        var space = line.IndexOf(' '); var verb = space < 0 ? line : line[..space]; var rest = space < 0 ? "" : line[(space + 1)..]; var count = 0; var countAt = rest.LastIndexOf(' ');
+        var space = line.IndexOf(' '); var verb = space < 0 ? line : line[..space]; var rest = space < 0 ? "" : line[(space + 1)..]; var countAt = rest.LastIndexOf(' ');
         var done = verb switch
         {
             "click" => Click(rest),
             "select" => (Gui.m_selectedRecipe.Recipe = ObjectDB.instance.m_recipes.FirstOrDefault(recipe => Shown(recipe.m_item) == rest)) || rest == "",
-            "give" => countAt > 0 && int.TryParse(rest[(countAt + 1)..], out count) && Give(items.Values.FirstOrDefault(drop => Shown(drop) == rest[..countAt]), count),
+            "give" => countAt > 0 && int.TryParse(rest[(countAt + 1)..], out var count) && Give(items.Values.FirstOrDefault(drop => Shown(drop) == rest[..countAt]), count),
             "inventory" => Toggle(),
             _ => false,
         };
