@@ -263,5 +263,5 @@ internal sealed class BookView : IDisposable
     /// Owned starts at -1 so the first refresh cannot match it and always replaces the "…/n"
     /// placeholder with real numbers.
     /// </summary>
-    private sealed class MaterialCount(string itemName, int@required, TMP_Text label) { public readonly string ItemName = itemName; public readonly int Required = required; public readonly TMP_Text Label = label; public int Owned = -1; }
+    private sealed class MaterialCount(string itemName, int required, TMP_Text label) { public readonly string ItemName = itemName; public readonly int Required = required; public readonly TMP_Text Label = label; public int Owned = -1; }
 }
